@@ -20,7 +20,7 @@ namespace KNN_WG
             double[,] compareKNN_Vari = new double[enCompare.SelectedIndex - stCompare.SelectedIndex + 1,
                 variables.EToOut.GetLength(1)];
 
-            for (int i = stCompare.SelectedIndex; i < enCompare.SelectedIndex; i++)
+            for (int i = stCompare.SelectedIndex; i <= enCompare.SelectedIndex; i++)
                 for (int y = 0; y < variables.EToOut.GetLength(1); y++)
                     compareKNN_Vari[i - stCompare.SelectedIndex, y] = variables.EToOut[i, y];
 

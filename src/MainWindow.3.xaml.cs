@@ -5,13 +5,10 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using Microsoft.Research.DynamicDataDisplay;
 using Microsoft.Research.DynamicDataDisplay.DataSources;
-using Excel;
 using OfficeOpenXml;
 using System.Windows.Media;
 using System.IO.MemoryMappedFiles;
 using MathNet.Numerics.LinearAlgebra.Double;
-using MathNet.Numerics.LinearAlgebra.Generic.Solvers;
-using Accord.Math.Decompositions;
 using Accord.Math;
 using System.Runtime.Serialization.Formatters.Binary;
 

@@ -21,11 +21,8 @@ namespace KNN_WG
     /// <summary>
     /// Interaction logic for MainWindow.xaml
     /// </summary>
-    public partial class MainWindow : Window
+    public partial class MainWindow : System.Windows.Window
     {
-        
-        private LineGraph lineObs;
-        private LineGraph lineFut;
 
         /// <summary>
         /// Draws observed humidity (red) and generated humidity (black) on chartPlot2. Nothing is
@@ -388,6 +385,7 @@ namespace KNN_WG
             rdSradplot.IsChecked = false;
             rdHumidplot.IsChecked = false;
             rdWspdplot.IsChecked = false;
+            rdEtoplot.IsChecked = false;
         }
 
         /// <summary>
@@ -401,6 +399,7 @@ namespace KNN_WG
             rdSradplot.IsChecked = false;
             rdHumidplot.IsChecked = false;
             rdWspdplot.IsChecked = false;
+            rdEtoplot.IsChecked = false;
         }
 
         /// <summary>
@@ -479,7 +478,7 @@ namespace KNN_WG
                 }
             }
 
-            if (rdWspd.IsChecked.Value)
+            if (rdWindIndex.IsChecked.Value)
             {
                 if (variables.WspdOut != null)
                 {
@@ -489,7 +488,7 @@ namespace KNN_WG
                 }
             }
 
-            if (rdETo.IsChecked.Value)
+            if (rdEToIndex.IsChecked.Value)
             {
                 if (variables.EToOut != null)
                 {

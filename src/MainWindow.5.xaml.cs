@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
-using Accord.Math.Decompositions;
 using Accord.Math;
 using System.Runtime.InteropServices;
 using Microsoft.Win32;
@@ -86,7 +85,7 @@ namespace KNN_WG
                 }
             }
 
-            if (rdWspd.IsChecked.Value)
+            if (rdWindIndex.IsChecked.Value)
             {
                 if (variables.WspdOut != null)
                 {
@@ -95,7 +94,7 @@ namespace KNN_WG
                     dataKNN = sampleWspd.Item2;
                 }
             }
-            if (rdETo.IsChecked.Value)
+            if (rdEToIndex.IsChecked.Value)
             {
                 if (variables.EToOut != null)
                 {
@@ -182,7 +181,7 @@ namespace KNN_WG
                 }
             }
 
-            if (rdWspd.IsChecked.Value)
+            if (rdWindIndex.IsChecked.Value)
             {
                 if (variables.WspdOut != null)
                 {
@@ -191,7 +190,7 @@ namespace KNN_WG
                     dataKNN = sampleWspd.Item2;
                 }
             }
-            if (rdETo.IsChecked.Value)
+            if (rdEToIndex.IsChecked.Value)
             {
                 if (variables.EToOut != null)
                 {
@@ -273,7 +272,7 @@ namespace KNN_WG
                 }
             }
 
-            if (rdWspd.IsChecked.Value)
+            if (rdWindIndex.IsChecked.Value)
             {
                 if (variables.WspdOut != null)
                 {
@@ -282,7 +281,7 @@ namespace KNN_WG
                     dataKNN = sampleWspd.Item2;
                 }
             }
-            if (rdETo.IsChecked.Value)
+            if (rdEToIndex.IsChecked.Value)
             {
                 if (variables.EToOut != null)
                 {
@@ -362,7 +361,7 @@ namespace KNN_WG
                 }
             }
 
-            if (rdWspd.IsChecked.Value)
+            if (rdWindIndex.IsChecked.Value)
             {
                 if (variables.WspdOut != null)
                 {
@@ -371,7 +370,7 @@ namespace KNN_WG
                     dataKNN = sampleWspd.Item2;
                 }
             }
-            if (rdETo.IsChecked.Value)
+            if (rdEToIndex.IsChecked.Value)
             {
                 if (variables.EToOut != null)
                 {
@@ -447,7 +446,7 @@ namespace KNN_WG
                 }
             }
 
-            if (rdWspd.IsChecked.Value)
+            if (rdWindIndex.IsChecked.Value)
             {
                 if (variables.WspdOut != null)
                 {
@@ -456,7 +455,7 @@ namespace KNN_WG
                     dataKNN = sampleWspd.Item2;
                 }
             }
-            if (rdETo.IsChecked.Value)
+            if (rdEToIndex.IsChecked.Value)
             {
                 if (variables.EToOut != null)
                 {

@@ -1,6 +1,4 @@
 using Accord.Statistics;
-using Accord.Statistics.Models.Regression;
-using Microsoft.Office.Interop.Excel;
 using Microsoft.Research.DynamicDataDisplay;
 using Microsoft.Research.DynamicDataDisplay.Charts;
 using Microsoft.Research.DynamicDataDisplay.DataSources;
@@ -23,19 +21,6 @@ namespace KNN_WG
     {
 
         #region comparision
-        /// <summary>
-        /// One graph per variable so each Unchecked handler removes only the series its own Checked
-        /// handler added.
-        /// </summary>
-        private LineGraph compTmax, compRain, compSrad, compHumid, compWspd;
-        private double[,] compareKNN_Vari_Day;
-        private decimal[] compareKNN_Vari_Month;
-        /// <summary>
-        /// Extra series for the same variable; every Unchecked handler removes it and clears the
-        /// field, so a later check starts without it.
-        /// </summary>
-        private LineGraph compUrVar;
-
 
         /// <summary>
         /// Plots and tabulates the Tmax rows for the chosen year range. The rows of
@@ -57,13 +42,13 @@ namespace KNN_WG
             // Shared with other code through variables.knnCompVar; this is overwritten on every
             // check, so it holds whichever variable was picked last.
             variables.knnCompVar = datavis;
-            // month is the number of points per year on the x axis: 12 for monthly sums, 365 for
+            // month is the number of points per year on the x axis: 12 for monthly means, 365 for
             // daily values. Date2 and the value series must agree on it.
             int month = 365;
             if (chkMonthCom.IsChecked.Value)
             {
                 month = 12;
-                // Monthly mode keeps only the monthly sums, so compareKNN_Vari_Day keeps the array
+                // Monthly mode keeps only the monthly means, so compareKNN_Vari_Day keeps the array
                 // from an earlier daily check.
                 compareKNN_Vari_Month = functions.day2month_daily(datavis, false);
                 dgOutCom.ItemsSource = functions.array2dt1Dim(compareKNN_Vari_Month).DefaultView;
@@ -154,8 +139,7 @@ namespace KNN_WG
         }
 
         /// <summary>
-        /// Same steps as the Tmax handler, for the rain series. Monthly values are sums of the
-        /// daily values, not means.
+        /// Same steps as the Tmax handler, for the rain series.
         /// </summary>
         private void rdRainCom_Checked(object sender, RoutedEventArgs e)
         {
@@ -329,8 +313,7 @@ namespace KNN_WG
         }
 
         /// <summary>
-        /// Same steps as the Tmax handler, for the humidity series in HumidOut. Monthly values are
-        /// still sums, since day2month_daily is called with false as in every handler.
+        /// Same steps as the Tmax handler, for the humidity series in HumidOut.
         /// </summary>
         private void rdHumidCom_Checked(object sender, RoutedEventArgs e)
         {

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media.Animation;
 using System.Management;
-using Excel = Microsoft.Office.Interop.Excel;
 using System.Data.OleDb;
 using MathNet;
 using Microsoft.Research.DynamicDataDisplay;
@@ -18,8 +17,6 @@ using Microsoft.Win32;
 
 
 using Microsoft.Research.DynamicDataDisplay.Charts;
-using Microsoft.Research.DynamicDataDisplay.PointMarkers;
-using Microsoft.Research.DynamicDataDisplay.Common;
 
 
 
@@ -594,14 +591,13 @@ namespace KNN_WG
         }
 
         /// <summary>
-        /// Copies rows st through en of a two-dimensional array into a new array. The output has en
-        /// - st + 1 rows, but the loop stops before en, so the final output row keeps default
-        /// values. For st 2 and en 5 the output has four rows and rows 2 to 4 are copied.
+        /// Copies rows st through en of a two-dimensional array into a new array of en - st + 1
+        /// rows. For st 2 and en 5 the output has four rows and rows 2 to 5 are copied.
         /// </summary>
         private T[,] trimArray<T>(T[,] input, int st, int en)
         {
             T[,] output = new T[en - st + 1, input.GetLength(1)];
-            for (int i = st; i < en; i++)
+            for (int i = st; i <= en; i++)
             {
                 for (int j = 0; j < input.GetLength(1); j++)
                     output[i - st, j] = input[i, j];
