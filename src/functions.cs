@@ -109,17 +109,13 @@ namespace KNN_WG
         /// </summary>
         public static decimal[] To1Dim<T>(T[,] values)
         {
-            decimal[] result = new decimal[values.Length];
-            int k = 0;
-            for (int i = 0; i < values.GetLength(0); i++)
+            // foreach walks a rectangular array row after row.
+            List<decimal> result = new List<decimal>();
+            foreach (T value in values)
             {
-                for (int j = 0; j < values.GetLength(1); j++)
-                {
-                    result[k] = Convert.ToDecimal(values[i, j]);
-                    k++;
-                }
+                result.Add(Convert.ToDecimal(value));
             }
-            return result;
+            return result.ToArray();
         }
 
         /// <summary>
