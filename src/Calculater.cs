@@ -117,8 +117,10 @@ namespace KNN_WG
                     {
                         // neighborind maps a pool position to its [year, day] in varIN. Every
                         // variable for the output day comes from that one historical day, which
-                        // keeps the variables consistent with each other.
+                        // keeps the variables consistent with each other. A missing value takes
+                        // the pool's replacement mean.
                         varOut[k][i, d] = varIN[k][neighborind[preind, 0], neighborind[preind, 1]];
+                        if (varOut[k][i, d] == -999) varOut[k][i, d] = Mvarobserve[preind, k];
                         // The chosen values become the reference for the next day's distance
                         // ranking.
                         lastVariables[k] = varOut[k][i, d];
@@ -181,7 +183,7 @@ namespace KNN_WG
                     else if ((dayobserv + k) > 364)
                     {
                         year_bdy = i + 1;
-                        day_bdy = dayobserv + k - 364;
+                        day_bdy = dayobserv + k - 365;
 
                     }
                     else if ((dayobserv + k) < 0 && i == 0)
@@ -199,15 +201,15 @@ namespace KNN_WG
                     //the collect the var data
                     for (int j = 0; j < noVars; j++)
                     {
-                        // A missing value (-999) is replaced by the mean of the whole variable
-                        // array so that it does not distort the covariance.
+                        // A missing value (-999) is replaced by the mean of the variable's values
+                        // that are not missing, so that it does not distort the covariance.
                         if (varIN[j][year_bdy, day_bdy] != -999)
                         {
                             M_varObser[point, j] = varIN[j][year_bdy, day_bdy];
                         }
                         else
                         {
-                            M_varObser[point, j] = Accord.Statistics.Measures.Mean(varIN[j]);
+                            M_varObser[point, j] = varIN[j].Cast<double>().Where(v => v != -999).Average();
                         }
                     }
                     ind_matrix[point, 0] = year_bdy;
@@ -266,7 +268,7 @@ namespace KNN_WG
                     else if ((dayobserv + k) > 364)
                     {
                         year_bdy = i + 1;
-                        day_bdy = dayobserv + k - 364;
+                        day_bdy = dayobserv + k - 365;
 
                     }
                     else if ((dayobserv + k) < 0 && i == 0)

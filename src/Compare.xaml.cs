@@ -212,9 +212,9 @@ namespace KNN_WG
                 Ur_Data = functions.To1DimJag(variables.urVariable);
             }
 
-            // Absolute differences are averaged, so over- and under-estimates do not cancel. Empty
-            // input makes Average throw InvalidOperationException.
-            decimal MBE = Math.Round(Ur_Data.Zip(KNN_Data, (v, t) => Math.Abs(v - t)).ToArray().Average(), 2);
+            // Signed differences are averaged, so the sign shows the bias. Empty input makes
+            // Average throw InvalidOperationException.
+            decimal MBE = Math.Round(Ur_Data.Zip(KNN_Data, (v, t) => v - t).ToArray().Average(), 2);
 
             inexComp.Text = "MBE: " + MBE.ToString();
         }
@@ -288,7 +288,10 @@ namespace KNN_WG
             aboutusGrid.Visibility = System.Windows.Visibility.Hidden;
             contentGrid.Visibility = System.Windows.Visibility.Visible;
 
-            // Each click adds another WebBrowser to contentGrid.
+            // The browser from an earlier click is disposed, so contentGrid holds one help page.
+            foreach (WebBrowser old in contentGrid.Children.OfType<WebBrowser>().ToList())
+                old.Dispose();
+            contentGrid.Children.Clear();
             WebBrowser helppage = new WebBrowser();
             contentGrid.Children.Add(helppage);
             // The path is relative to the current working directory, which can differ from the
@@ -358,9 +361,10 @@ namespace KNN_WG
         private void chkMonthlyIndexComp_Checked(object sender, RoutedEventArgs e)
         {
             compareKNN_Vari_Month = null;
-            // Rebuilds the monthly series from the current daily selection, so the monthly indexes
-            // match what was last chosen. This needs rdEtoCom_Checked to have run first.
-            compareKNN_Vari_Month = functions.day2month_daily(compareKNN_Vari_Day);
+            // Rebuilds the monthly series from the slice of the variable last chosen, which every
+            // compare handler keeps in knnCompVar in daily and monthly view alike. This needs one
+            // of them to have run first.
+            compareKNN_Vari_Month = functions.day2month_daily(variables.knnCompVar);
         }
     }
 }

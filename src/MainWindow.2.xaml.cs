@@ -249,9 +249,10 @@ namespace KNN_WG
                     {
 
                         // The mean covers only the values already accepted. For example, after 2,
-                        // 4 and then a bad cell, 3 is stored.
+                        // 4 and then a bad cell, 3 is stored; a bad first cell gets 0.
+                        double mean = c.DefaultIfEmpty().Average();
                         Array.Resize(ref c, c.Length + 1);
-                        c[c.Length - 1] = c.Average();
+                        c[c.Length - 1] = mean;
                     }
                     else
                     {
@@ -293,9 +294,9 @@ namespace KNN_WG
                     {
 
                         Array.Resize(ref c, c.Length + 1);
-                        // This reads the element before the one just added. It therefore needs at
-                        // least one date to have been parsed already.
-                        c[c.Length - 1] = c[c.Length - 2].AddDays(1);
+                        // This reads the element before the one just added. A bad first cell has
+                        // none, so it takes the day before the next cell's date.
+                        c[c.Length - 1] = c.Length > 1 ? c[c.Length - 2].AddDays(1) : inteToDateTime(s[i + 1], type).AddDays(-1);
                     }
                     else
                     {
@@ -459,6 +460,7 @@ namespace KNN_WG
                         }
                         else
                         {
+                            Mouse.OverrideCursor = null;
                             System.Windows.MessageBox.Show("You should select start of future less than end of base!");
                         }
                     }

@@ -214,8 +214,8 @@ namespace KNN_WG
         }
 
         /// <summary>
-        /// Same variable selection as the other score handlers. Here the score is the mean of the
-        /// absolute differences between the two series.
+        /// Same variable selection as the other score handlers. Here the score is the mean bias:
+        /// the mean of the signed differences between the two series.
         /// </summary>
         private void maeknn_Click(object sender, RoutedEventArgs e)
         {
@@ -296,8 +296,8 @@ namespace KNN_WG
                 // Zip pairs items by position and stops at the shorter series, so any extra tail
                 // of the longer one is ignored. Average throws on an empty sequence, so two empty
                 // arrays raise an exception here instead of showing a value. Example: KNN {1, 4}
-                // against {2, 2} gives differences {1, 2} and a score of 1.50.
-                decimal Value = Math.Round(dataKNN.Zip(dataGenstat, (v, t) => Math.Abs(v - t)).ToArray().Average(), 2);
+                // against {2, 2} gives differences {-1, 2} and a score of 0.50.
+                decimal Value = Math.Round(dataKNN.Zip(dataGenstat, (v, t) => v - t).ToArray().Average(), 2);
                 inexKNN.Text = "MBE: " + Value.ToString();
             }
         }
@@ -476,14 +476,13 @@ namespace KNN_WG
 
         private void openFileComp_Click(object sender, RoutedEventArgs e)
         {
-            // Nothing happens unless both stFut and enFut have a selection.
-            if ((stFut.SelectedItem != null) &(enFut.SelectedItem !=null))
+            // Nothing happens unless both stCompare and enCompare have a selection.
+            if ((stCompare.SelectedItem != null) &(enCompare.SelectedItem !=null))
             {
                 string interval = "daily";
                 if (chkMonthCom.IsChecked.Value)
                     interval = "monthly average";
-                // The casts unbox SelectedItem, so stCompare and enCompare must hold boxed int
-                // years when this runs.
+                // The casts unbox SelectedItem, so stCompare and enCompare hold boxed int years.
                 MessageBox.Show(string.Format("You should select start at {0} and end at {1} in {2}.",
                     (int)stCompare.SelectedItem, (int)enCompare.SelectedItem,interval),"Warning");
                 // Old sheet names are cleared before the dialog opens, so a cancelled dialog still
@@ -523,6 +522,8 @@ namespace KNN_WG
             {
                 variables.dt2 = new DataTable();
                 variables.dt2 = functions.excelRead(opfFileName, sheetSelect.SelectedItem.ToString());
+                // Date and value columns marked on an earlier sheet do not apply to this one.
+                comSelDate_comparesion = -1; comSelVar_comparesion = -1;
                 if (dgComp.Columns.Count > 0)
                 {
                     dgComp.Columns.Clear();
@@ -559,8 +560,8 @@ namespace KNN_WG
         }
 
         /// <summary>
-        /// Records which column the user marked as date or as value. Choosing "None" (index 0)
-        /// leaves any earlier assignment in place, and a later pick of the same role replaces the
+        /// Records which column the user marked as date or as value. Every choice first clears the
+        /// roles that pointed at this column, and a later pick of the same role replaces the
         /// earlier column.
         /// </summary>
         private void dgComp_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -570,6 +571,8 @@ namespace KNN_WG
             // Turns the name back into a 0-based column index, so "col_3" gives 2. Names with no
             // number after the underscore would throw here.
             int colmn = Convert.ToInt16(histComboBox.Name.Split('_')[1]) - 1;
+            if (comSelDate_comparesion == colmn) comSelDate_comparesion = -1;
+            if (comSelVar_comparesion == colmn) comSelVar_comparesion = -1;
 
             if (histComboBox.SelectedIndex == 1)
             {
@@ -767,7 +770,9 @@ namespace KNN_WG
                 ds2.SetYMapping(k => k);
                 var compds = new CompositeDataSource(ds, ds2);
                 // The series is drawn in red under the legend name "Future". It is kept in
-                // compUrVar so the Tmin uncheck handler can remove it.
+                // compUrVar so the uncheck handlers can remove it; a line from an earlier load
+                // is removed first.
+                if (compUrVar != null) chartPlot2C.Children.Remove(compUrVar);
                 compUrVar = new LineGraph();
                 compUrVar = new LineGraph(compds);
                 compUrVar.LinePen = new Pen(Brushes.Red, 0.5);

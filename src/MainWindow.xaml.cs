@@ -188,6 +188,8 @@ namespace KNN_WG
         /// </summary>
         private void histsheet_SelectionChanged_1(object sender, SelectionChangedEventArgs e)
         {
+            // Clearing the sheet list for a new file fires this with no sheet selected.
+            if (histsheet.SelectedItem == null) return;
             yearFormat.IsEnabled = true;
             histdataGrid1.IsEnabled = true;
             chkIsHeader.IsEnabled = true;
@@ -202,6 +204,9 @@ namespace KNN_WG
 
             histdataGrid1.ItemsSource = variables.dt1.DefaultView;
             comb = new ComboBox[variables.dt1.Columns.Count];
+            // Column roles picked on an earlier sheet do not apply to this one.
+            combSelTmin = -1; combSelTmax = -1; combSelRain = -1; combSelSrad = -1; combSelYears = -1;
+            combSelHumid = -1; combSelWspd = -1; compSelEt = -1;
 
 
             for (int i = 0; i < variables.dt1.Columns.Count; i++)
@@ -239,19 +244,17 @@ namespace KNN_WG
             // Relies on the "col_" + number naming set when the headers are built.
             int i = Convert.ToInt16(cmb.Name.Split('_')[1]) - 1;
 
-            // Choosing "None" clears every role that pointed at this column. Choosing a role does
-            // not clear its previous column, so the last column picked for a role wins.
-            if (cmb.SelectedIndex == 0)
-            {
-                if (combSelYears == i) combSelYears = -1;
-                if (combSelTmin == i) combSelTmin = -1;
-                if (combSelTmax == i) combSelTmax = -1;
-                if (combSelRain == i) combSelRain = -1;
-                if (combSelSrad == i) combSelSrad = -1;
-                if (combSelHumid == i) combSelHumid = -1;
-                if (combSelWspd == i) combSelWspd = -1;
-                if (compSelEt == i) compSelEt = -1;
-            }
+            // Every choice first clears the roles that pointed at this column, so "None" leaves it
+            // unmapped and a new role replaces the old one. Choosing a role does not clear its
+            // previous column, so the last column picked for a role wins.
+            if (combSelYears == i) combSelYears = -1;
+            if (combSelTmin == i) combSelTmin = -1;
+            if (combSelTmax == i) combSelTmax = -1;
+            if (combSelRain == i) combSelRain = -1;
+            if (combSelSrad == i) combSelSrad = -1;
+            if (combSelHumid == i) combSelHumid = -1;
+            if (combSelWspd == i) combSelWspd = -1;
+            if (compSelEt == i) compSelEt = -1;
 
             if (cmb.SelectedIndex == 1)
             {

@@ -1,7 +1,6 @@
 // Stand-in for Accord.NET, which no package registry here serves. It holds only the matrix and
 // statistics calls that Calculater's funct class makes for the Mahalanobis distance, and hands
 // the work to Math.NET Numerics.
-using System.Linq;
 using MathNet.Numerics.LinearAlgebra;
 
 namespace Accord.Math
@@ -32,14 +31,6 @@ namespace Accord.Statistics
 {
     public static class Measures
     {
-        /// <summary>
-        /// The mean of every value in the array.
-        /// </summary>
-        public static double Mean(double[,] values)
-        {
-            return MathNet.Numerics.Statistics.Statistics.Mean(values.Cast<double>());
-        }
-
         /// <summary>
         /// The sample covariance matrix (n - 1) of the array's columns.
         /// </summary>

@@ -59,6 +59,13 @@ namespace KNN_WG.Tests
                 Assert.Equal(3, v.GetLength(0));
                 foreach (double x in v) Assert.False(double.IsNaN(x));
             }
+
+            // The missing day sits in year 1's pool row for day 100 and takes the mean of the
+            // values that are not missing.
+            double[,] pool = new funct().neighborMatrix(varIN, 3, 100, 45).Item1;
+            double sum = 0;
+            foreach (double x in varIN[1]) if (x != -999) sum += x;
+            Assert.Equal(sum / (3 * 365 - 1), pool[15 + 7, 1], 9);
         }
     }
 }
