@@ -289,7 +289,7 @@ namespace KNN_WG
             contentGrid.Visibility = System.Windows.Visibility.Visible;
 
             // The browser from an earlier click is disposed, so contentGrid holds one help page.
-            foreach (WebBrowser old in contentGrid.Children.OfType<WebBrowser>().ToList())
+            foreach (WebBrowser old in contentGrid.Children.OfType<WebBrowser>())
                 old.Dispose();
             contentGrid.Children.Clear();
             WebBrowser helppage = new WebBrowser();
